@@ -1,0 +1,6 @@
+public interface ICore
+{
+	string[] GetListOfUsedDirectives();
+
+	void SendDirective(string directive);
+}

@@ -1,0 +1,6 @@
+public interface IDeviceCameraView
+{
+	void Show(bool bShow);
+
+	void Stop();
+}

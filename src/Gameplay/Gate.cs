@@ -1,0 +1,36 @@
+using UnityEngine;
+
+public class Gate : MonoBehaviour {
+    public AudioClip[] aC;
+
+    /// <summary>Обект входа/выхода в ворота</summary>
+    static GameObject[] in_ogj = new GameObject[2];
+
+    /// <summary>1 или 2</summary>
+    public int my_index;
+
+    public string tag_ball = "ball";
+    public string tag_bad_ball = "ball DROPED";
+
+    /// <summary>Отработает при столкновения шара с воратами</summary>
+    public System.Action onGate = () => { };
+
+    private void OnTriggerEnter(Collider other)
+    {
+        GameObject g = other.transform.parent.gameObject;
+        in_ogj[my_index] = g;
+
+        if (g.gameObject.tag == tag_ball ||
+            g.gameObject.tag == tag_bad_ball)
+        {
+            if (my_index == 1 && in_ogj[0] == g)
+            {
+                onGate();// отработать при столкновения шара с воратами
+
+                g.gameObject.tag = "Untagged";
+                g.gameObject.GetComponent<AudioSource>().pitch = Random.Range(.85f, 1.2f);
+                g.gameObject.GetComponent<AudioSource>().PlayOneShot(aC[Random.Range(0, aC.Length)]);
+            }
+        }
+    }
+}

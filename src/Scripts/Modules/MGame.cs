@@ -1,0 +1,49 @@
+using UnityEngine;
+using DockStation;
+
+public class MGame : Module, ICore
+{
+    public GameObject screenGame;
+
+	public virtual string[] listOfCoreDerectives
+    {
+        get
+        {
+            return new string[]{};
+        }
+    }
+    
+    protected override void Awake()
+    {
+        base.Awake();
+    }
+    
+    protected override bool Initialization()
+    {
+        bool returnValue, bRetValue = true;
+
+        returnValue = base.Initialization();
+        returnValue &= bRetValue;
+
+        return returnValue;
+    }
+
+    public override void LaunchModule()
+    {
+        base.LaunchModule();
+    }
+    
+    string[] ICore.GetListOfUsedDirectives()
+    {
+        return listOfCoreDerectives;
+    }
+
+    void ICore.SendDirective(string directive)
+    {
+        SendDirective(directive);
+    }
+
+    protected virtual void SendDirective(string directive)
+    {
+    }
+}
