@@ -45,13 +45,13 @@ public class SwipingObject : MonoBehaviour
         {
             rect.localPosition = Vector2.Lerp(pointFrom.localPosition, pointShow0.localPosition, speedDecrease.Evaluate(Mathf.Clamp01(time / timeCome)));
         }
-        if (time <= timeCome + timeShow)
+        else if (time <= timeCome + timeShow)
         {
-            rect.localPosition = Vector2.Lerp(pointShow0.localPosition, pointShow1.localPosition, time / (timeCome + timeShow));
+            rect.localPosition = Vector2.Lerp(pointShow0.localPosition, pointShow1.localPosition, (time - timeCome) / timeShow);
         }
-        if (time <= timeCome + timeShow + timeOut)
+        else if (time <= timeCome + timeShow + timeOut)
         {
-            rect.localPosition = Vector2.Lerp(pointShow1.localPosition, pointAway.localPosition, speedIncrease.Evaluate(Mathf.Clamp01(time / (timeCome + timeShow + timeOut))));
+            rect.localPosition = Vector2.Lerp(pointShow1.localPosition, pointAway.localPosition, speedIncrease.Evaluate(Mathf.Clamp01((time - timeCome - timeShow) / timeOut)));
         }
         if (time > timeCome + timeShow + timeOut)
         {

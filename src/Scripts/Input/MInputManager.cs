@@ -289,6 +289,7 @@ public class MInputManager : Module, IInputManager
     // Remueve los suscriptores del evento en referencia.
     private void UnsubscribeFromEvent(string axisName, string eventName, UnityEngine.Object subscriber)
     {
+        CheckAxisEvent(axisName, eventName);
         Axis axis = axises[axisName];
         for (int i = 0; i < axis.dicSubscribersOnEvents[eventName].Count; i++)
         {
