@@ -78,10 +78,14 @@ namespace admob
 
         public void removeBanner(string instanceName) { Host.Print("[AdMob] banner " + instanceName + " removed"); }
 
+        /// <summary> The ad arrives at the next frame, as the plug-in's events come back to the main thread. </summary>
         public void loadInterstitial()
         {
-            interstitialReady = true;
-            Raise(AdmobEvent.onAdLoaded);
+            UnityEngine.Loop.later.Add(() =>
+            {
+                interstitialReady = true;
+                Raise(AdmobEvent.onAdLoaded);
+            });
         }
 
         public bool isInterstitialReady() { return interstitialReady; }

@@ -287,6 +287,8 @@ namespace UnityEngine
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal static readonly List<KeyValuePair<Object, float>> pending = new List<KeyValuePair<Object, float>>();
+        /// <summary> What a plug-in hands back to the main thread, run at the next frame's start. </summary>
+        internal static readonly List<Action> later = new List<Action>();
         internal static bool errors;
 
         internal static MethodInfo Method(Type type, string name, int args)
@@ -404,6 +406,12 @@ namespace UnityEngine
         {
             Time.frameCount++;
             Time.time += Host.Step;
+            foreach (Action action in later.ToArray())
+            {
+                later.Remove(action);
+                try { action(); }
+                catch (Exception e) { Fail(e); }
+            }
             foreach (MonoBehaviour b in Running())
                 if (!b.started && Live(b))
                 {

@@ -41,6 +41,7 @@ namespace UnityEngine
             Loop.objects.Clear();
             Loop.coroutines.Clear();
             Loop.pending.Clear();
+            Loop.later.Clear();
             Loop.errors = Application.quit = Advertisement.isInitialized = false;
             Time.time = Time.frameCount = 0;
             Input.held.Clear();
