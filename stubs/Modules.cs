@@ -22,14 +22,9 @@ namespace UnityEngine
         public RequireComponent(params Type[] types) { this.types = types; }
     }
 
-    public enum KeyCode
-    {
-        None, Escape, Space, LeftShift, LeftControl,
-        A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        Keypad0, Keypad1, Keypad2, Keypad3, Keypad4, Keypad5, Keypad6, Keypad7, Keypad8, Keypad9
-    }
+    public enum KeyCode { None, Escape, Space, LeftShift, LeftControl, A, D, S, W, Keypad4, Keypad5, Keypad6, Keypad7, Keypad8, Keypad9 }
 
-    public enum DeviceOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, FaceUp, FaceDown }
+    public enum DeviceOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight }
 
     public static class Time
     {
@@ -129,7 +124,7 @@ namespace UnityEngine
         }
     }
 
-    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+    public enum ForceMode { Impulse }
 
     public class Rigidbody : Component
     {

@@ -110,7 +110,7 @@ namespace UnityEngine.UI
 
 namespace UnityEngine.EventSystems
 {
-    public enum EventTriggerType { PointerEnter, PointerExit, PointerDown, PointerUp, PointerClick, Drag, EndDrag }
+    public enum EventTriggerType { PointerDown, PointerUp, Drag, EndDrag }
 
     public class BaseEventData
     {
