@@ -60,12 +60,6 @@ namespace UnityEngine
 
         public GameObject(string name) : this(name, true) { }
 
-        /// <summary> With typeof(RectTransform), a UI object, as in Unity. </summary>
-        public GameObject(string name, params Type[] components) : this(name, true)
-        {
-            foreach (Type t in components) AddComponent(t, null);
-        }
-
         internal GameObject(string name, bool inScene)
         {
             this.name = name;
