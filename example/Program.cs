@@ -155,8 +155,9 @@ public class GameScene
                 else if (w[0] == "save") Host.Collide(Host.Newest<Vratar>().gameObject, ball.gameObject);
                 else
                 {
-                    gateIn.gameObject.SendMessage("OnTriggerEnter", ball.GetComponentInChildren<Collider>());
-                    gateOut.gameObject.SendMessage("OnTriggerEnter", ball.GetComponentInChildren<Collider>());
+                    Collider collider = ball.GetComponentInChildren<Collider>();
+                    gateIn.gameObject.SendMessage("OnTriggerEnter", collider);
+                    gateOut.gameObject.SendMessage("OnTriggerEnter", collider);
                 }
                 Host.Frame();
                 break;

@@ -81,16 +81,17 @@ namespace UnityEngine
             });
         }
 
-        public static void Set(object target, string field, object value)
+        public static void Set(object target, string field, object value) { Field(target, field).SetValue(target, value); }
+
+        /// <summary> A field of the script or of its base classes, private ones too, as a scene file names them. </summary>
+        public static FieldInfo Field(object target, string name)
         {
             for (Type t = target.GetType(); t != null; t = t.BaseType)
             {
-                FieldInfo f = t.GetField(field, Loop.Fields);
-                if (f == null) continue;
-                f.SetValue(target, value);
-                return;
+                FieldInfo f = t.GetField(name, Loop.Fields);
+                if (f != null) return f;
             }
-            throw new MissingFieldException(target.GetType().Name, field);
+            throw new MissingFieldException(target.GetType().Name, name);
         }
 
         /// <summary> The newest active scene object of that name. </summary>

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using DockStation;
 using UnityEngine;
 using UnityEngine.Events;
@@ -39,12 +38,7 @@ static class Scene
 
     public static T Field<T>(object target, string name)
     {
-        for (Type t = target.GetType(); t != null; t = t.BaseType)
-        {
-            FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (f != null) return (T)f.GetValue(target);
-        }
-        throw new MissingFieldException(name);
+        return (T)Host.Field(target, name).GetValue(target);
     }
 
     public static void InOrder(string log, params string[] parts)
