@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (not Unity): the object model and the player loop that src/ runs on.
-// Only the members that src/ calls, written from those callers; see ../shared/stand-in.md.
+// Only the members that src/ calls, written from those callers.
 using System;
 using System.Collections;
 using System.Collections.Generic;

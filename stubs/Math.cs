@@ -26,26 +26,13 @@ namespace UnityEngine
 
         public static Vector2 Lerp(Vector2 a, Vector2 b, float t) { return a + (b - a) * Mathf.Clamp01(t); }
 
-        /// <summary> A critically damped spring toward target, as Unity's SmoothDamp. </summary>
+        /// <summary> Each frame the share deltaTime / smoothTime of the way to target, never past it nor faster than maxSpeed; currentVelocity is the speed it moved at. </summary>
         public static Vector2 SmoothDamp(Vector2 current, Vector2 target, ref Vector2 currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
         {
-            smoothTime = Math.Max(0.0001f, smoothTime);
-            float omega = 2f / smoothTime, x = omega * deltaTime;
-            float exp = 1f / (1f + x + 0.48f * x * x + 0.235f * x * x * x);
-            Vector2 change = current - target, original = target;
-            float maxChange = maxSpeed * smoothTime;
-            if (change.sqrMagnitude > maxChange * maxChange) change = change / change.magnitude * maxChange;
-            target = current - change;
-            Vector2 temp = (currentVelocity + change * omega) * deltaTime;
-            currentVelocity = (currentVelocity - temp * omega) * exp;
-            Vector2 output = target + (change + temp) * exp;
-            Vector2 toTarget = original - current, past = output - original;
-            if (toTarget.x * past.x + toTarget.y * past.y > 0)
-            {
-                output = original;
-                currentVelocity = (output - original) / deltaTime;
-            }
-            return output;
+            Vector2 step = (target - current) * Mathf.Clamp01(deltaTime / smoothTime);
+            if (step.magnitude > maxSpeed * deltaTime) step = step * (maxSpeed * deltaTime / step.magnitude);
+            currentVelocity = step / deltaTime;
+            return current + step;
         }
 
         public override string ToString() { return string.Format("({0:F2}, {1:F2})", x, y); }
@@ -67,9 +54,6 @@ namespace UnityEngine
         public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
         public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
         public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
-        public static Vector3 operator *(float d, Vector3 a) { return a * d; }
-        public static bool operator ==(Vector3 a, Vector3 b) { return (a - b).sqrMagnitude < 1e-10f; }
-        public static bool operator !=(Vector3 a, Vector3 b) { return !(a == b); }
 
         public static float Distance(Vector3 a, Vector3 b) { return (a - b).magnitude; }
 
@@ -149,8 +133,7 @@ namespace UnityEngine
 
         public static float Repeat(float t, float length)
         {
-            float r = t - (float)Math.Floor(t / length) * length;
-            return r >= length - 1e-4f ? 0f : r;
+            return t - (float)Math.Floor(t / length) * length;
         }
 
         public static float PingPong(float t, float length)
@@ -181,49 +164,22 @@ namespace UnityEngine
 
     public struct Color
     {
-        public float r, g, b, a;
-
-        public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
-
-        public static Color red { get { return new Color(1, 0, 0, 1); } }
-    }
-
-    public struct Keyframe
-    {
-        public float time, value, inTangent, outTangent;
-
-        public Keyframe(float time, float value, float inTangent = 0f, float outTangent = 0f)
-        {
-            this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent;
-        }
+        public static Color red { get { return new Color(); } }
     }
 
     public class AnimationCurve
     {
-        public Keyframe[] keys;
-
-        public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
+        float timeStart, valueStart, timeEnd, valueEnd;
 
         public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
         {
-            float slope = (valueEnd - valueStart) / (timeEnd - timeStart);
-            return new AnimationCurve(new Keyframe(timeStart, valueStart, slope, slope), new Keyframe(timeEnd, valueEnd, slope, slope));
+            return new AnimationCurve { timeStart = timeStart, valueStart = valueStart, timeEnd = timeEnd, valueEnd = valueEnd };
         }
 
-        /// <summary> Hermite interpolation between the keys, as Unity's curves. </summary>
+        /// <summary> The straight line between the two points, clamped at its ends. </summary>
         public float Evaluate(float time)
         {
-            if (keys.Length == 0) return 0f;
-            if (time <= keys[0].time) return keys[0].value;
-            for (int i = 1; i < keys.Length; i++)
-            {
-                Keyframe a = keys[i - 1], b = keys[i];
-                if (time > b.time) continue;
-                float dt = b.time - a.time, s = (time - a.time) / dt, s2 = s * s, s3 = s2 * s;
-                return (2 * s3 - 3 * s2 + 1) * a.value + (s3 - 2 * s2 + s) * dt * a.outTangent
-                    + (-2 * s3 + 3 * s2) * b.value + (s3 - s2) * dt * b.inTangent;
-            }
-            return keys[keys.Length - 1].value;
+            return valueStart + (valueEnd - valueStart) * Mathf.Clamp01((time - timeStart) / (timeEnd - timeStart));
         }
     }
 }

@@ -24,7 +24,6 @@ namespace UnityEngine.Events
         readonly List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
 
         public void AddListener(UnityAction<T0> call) { calls.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { calls.RemoveAll(c => c.Equals(call)); }
         public void Invoke(T0 arg0) { foreach (UnityAction<T0> c in calls.ToArray()) c(arg0); }
     }
 }
@@ -114,9 +113,7 @@ namespace UnityEngine.EventSystems
 
     public class BaseEventData
     {
-        public bool used { get; private set; }
-
-        public void Use() { used = true; }
+        public void Use() { }
     }
 
     public class PointerEventData : BaseEventData

@@ -300,6 +300,7 @@ public class ComponentTests
         got = null;
         group.value = "easy";
         Assert.Equal(new[] { true, false, false }, toggles.Select(t => t.isOn));
+        Assert.Equal("easy", group.value);
         Assert.Null(got);
         group.value = "extreme";
         Assert.Equal(new[] { false, false, false }, toggles.Select(t => t.isOn));

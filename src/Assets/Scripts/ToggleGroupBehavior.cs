@@ -90,5 +90,6 @@ public class ToggleGroupBehavior : MonoBehaviour
 			lstToggles[i].isOn = (lstValues[i] == value);
 		}
 		busy = false;
+		value_ = value;
 	}
 }
