@@ -130,9 +130,10 @@ public class GameScene
         switch (w[0])
         {
             case "tap":
-                GameObject target = Host.Find(string.Join(" ", w.Skip(1)));
+                string name = string.Join(" ", w.Skip(1));
+                GameObject target = Host.Find(name);
                 if (target) Host.Tap(target);
-                else Console.WriteLine("nothing named \"" + string.Join(" ", w.Skip(1)) + "\" on the screen");
+                else Console.WriteLine("nothing named \"" + name + "\" on the screen");
                 Host.Frame();
                 break;
             case "touch":
