@@ -280,15 +280,18 @@ public class ComponentTests
     public void A_toggle_group_sends_the_chosen_value_and_takes_a_value_silently()
     {
         Host.Reset();
-        var group = Host.Create("Level", ui: true).AddComponent<ToggleGroupBehavior>();
+        GameObject level = Host.Create("Level", ui: true);
+        level.SetActive(false);
+        var group = level.AddComponent<ToggleGroupBehavior>();
+        string got = null;
+        group.onValueChanged.AddListener(v => got = v);
+        level.SetActive(true);
         Toggle[] toggles = new[] { "easy", "normal", "hard" }.Select(v =>
         {
             var toggle = Host.Create(v, ui: true).AddComponent<Toggle>();
             group.AddToggleToGroup(toggle, v);
             return toggle;
         }).ToArray();
-        string got = null;
-        group.onValueChanged.AddListener(v => got = v);
 
         toggles[1].isOn = true;
         Assert.Equal("normal", got);

@@ -247,7 +247,10 @@ public class GameTests
     [Fact]
     public void The_camera_view_plays_the_webcam_and_turns_with_the_device()
     {
-        GameScene scene = Scene.Launch();
+        Host.Reset();
+        var scene = new GameScene(false);
+        scene.Do("turn LandscapeLeft");
+        Assert.False(Host.Errors);
         var view = Dock.GetModule<MDeviceCameraView>();
         Assert.Contains("[WebCam] Stand-in Camera: Play", Host.Output);
         Assert.Same(view.webCamTexture, scene.cameraView.GetComponentInChildren<RawImage>().texture);

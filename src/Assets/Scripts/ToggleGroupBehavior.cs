@@ -51,7 +51,7 @@ public class ToggleGroupBehavior : MonoBehaviour
 
 	private void CreateLists()
 	{
-		onValueChanged = new MyStringEvent();
+		if (onValueChanged == null) onValueChanged = new MyStringEvent();
 		group = GetComponent<ToggleGroup>();
 		lstToggles = new List<Toggle>();
 		lstValues = new List<string>();

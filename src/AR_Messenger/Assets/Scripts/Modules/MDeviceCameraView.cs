@@ -45,6 +45,8 @@ public class MDeviceCameraView : DockStation.Module,IDeviceCameraView
 
     void OnRectTransformDimensionsChange()
     {
+        if (webCamTexture == null || !canvasScaler) return;
+
         switch (Input.deviceOrientation)
         {
             case DeviceOrientation.LandscapeLeft:
