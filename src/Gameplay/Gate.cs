@@ -4,7 +4,7 @@ public class Gate : MonoBehaviour {
     public AudioClip[] aC;
 
     /// <summary>Обект входа/выхода в ворота</summary>
-    static GameObject[] in_ogj = new GameObject[2];
+    static GameObject[] in_obj = new GameObject[2];
 
     /// <summary>1 или 2</summary>
     public int my_index;
@@ -18,12 +18,12 @@ public class Gate : MonoBehaviour {
     private void OnTriggerEnter(Collider other)
     {
         GameObject g = other.transform.parent.gameObject;
-        in_ogj[my_index] = g;
+        in_obj[my_index] = g;
 
         if (g.gameObject.tag == tag_ball ||
             g.gameObject.tag == tag_bad_ball)
         {
-            if (my_index == 1 && in_ogj[0] == g)
+            if (my_index == 1 && in_obj[0] == g)
             {
                 onGate();// отработать при столкновения шара с воратами
 

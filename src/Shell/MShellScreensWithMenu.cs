@@ -26,7 +26,7 @@ public class MShellScreensWithMenu : MShell
 
     // Подключаемые модули
     private IADManager adManager;
-    private IMenuManager menuMangaer;
+    private IMenuManager menuManager;
     private IScreensManager screensManager;
     private ICore core;
 
@@ -75,13 +75,13 @@ public class MShellScreensWithMenu : MShell
         bool initialized = true;
         bool baseInited = base.Initialization();
 
-        menuMangaer = GetModuleWithInterface<IMenuManager>();
+        menuManager = GetModuleWithInterface<IMenuManager>();
         screensManager = GetModuleWithInterface<IScreensManager>();
         adManager = GetModuleWithInterface<IADManager>();
         core = coreComponent as ICore;
 
-        TryRegisterButtonEventInMenuManager(menuMangaer, EVENTNAME_BTN_START, btnStart, BtnStart_Click);
-        TryRegisterButtonEventInMenuManager(menuMangaer, EVENTNAME_BTN_EXIT, btnExit, BtnExit_Click);
+        TryRegisterButtonEventInMenuManager(menuManager, EVENTNAME_BTN_START, btnStart, BtnStart_Click);
+        TryRegisterButtonEventInMenuManager(menuManager, EVENTNAME_BTN_EXIT, btnExit, BtnExit_Click);
 
         baseInited &= initialized;
         return baseInited;

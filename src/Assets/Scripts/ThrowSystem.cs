@@ -22,8 +22,6 @@ public class ThrowSystem : MonoBehaviour
 	{
 	};
 
-	private static Action v;
-
 	private void Update()
 	{
 		if (Input.GetMouseButtonDown(0))
@@ -38,14 +36,14 @@ public class ThrowSystem : MonoBehaviour
 		if (isEnabled)
 		{
 			anim.SetTrigger(fireTriggerName);
-			Vector3 vector = Camera.main.ScreenToWorldPoint(Input.mousePosition + Vector3.forward * 100f);
-			Debug.DrawLine(base.transform.position, vector, Color.red, 3f);
-			GameObject gameObject = UnityEngine.Object.Instantiate(projectilePrefab, base.transform.position, UnityEngine.Random.rotationUniform);
-			gameObject.GetComponent<Rigidbody>().AddForce(Vector3.Normalize(vector - base.transform.position) * throwForce, ForceMode.Impulse);
-			gameObject.GetComponent<Rigidbody>().maxAngularVelocity = float.PositiveInfinity;
-			gameObject.GetComponent<Rigidbody>().AddRelativeTorque(Vector3.right * torqueForce, ForceMode.Impulse);
-			gameObject.GetComponent<AudioSource>().pitch = UnityEngine.Random.Range(0.85f, 1.3f);
-			UnityEngine.Object.Destroy(gameObject, 5f);
+			Vector3 targetPoint = Camera.main.ScreenToWorldPoint(Input.mousePosition + Vector3.forward * 100f);
+			Debug.DrawLine(base.transform.position, targetPoint, Color.red, 3f);
+			GameObject projectile = UnityEngine.Object.Instantiate(projectilePrefab, base.transform.position, UnityEngine.Random.rotationUniform);
+			projectile.GetComponent<Rigidbody>().AddForce(Vector3.Normalize(targetPoint - base.transform.position) * throwForce, ForceMode.Impulse);
+			projectile.GetComponent<Rigidbody>().maxAngularVelocity = float.PositiveInfinity;
+			projectile.GetComponent<Rigidbody>().AddRelativeTorque(Vector3.right * torqueForce, ForceMode.Impulse);
+			projectile.GetComponent<AudioSource>().pitch = UnityEngine.Random.Range(0.85f, 1.3f);
+			UnityEngine.Object.Destroy(projectile, 5f);
 			onShot();
 		}
 	}

@@ -45,7 +45,7 @@ public class MInputDevice_Swiper : MInputDeviceBase
     private Vector2 swiperTouchPos;
     private Vector2 swiperStartPosition;
 
-    private Vector2 tmp = new Vector2();
+    private Vector2 resetVelocity = new Vector2();
 
     EventTrigger eventTrigger;
     const string EVENTNAME_ONBEGIN = "onBegin";
@@ -206,14 +206,14 @@ public class MInputDevice_Swiper : MInputDeviceBase
         {
             if (isSmoothResetPosition && (deltaValue.sqrMagnitude > 0.1f))
             {
-                deltaValue = Vector2.SmoothDamp(deltaValue, Vector2.zero, ref tmp, swiperResetPosSpeed, float.PositiveInfinity, Time.deltaTime);
+                deltaValue = Vector2.SmoothDamp(deltaValue, Vector2.zero, ref resetVelocity, swiperResetPosSpeed, float.PositiveInfinity, Time.deltaTime);
                 value += deltaValue;
             }
             else if (isActive)
             {
                 SetAllAxisEventOn(EVENTNAME_ONEND);
                 swiperPressedOld = false;
-                tmp = Vector2.zero;
+                resetVelocity = Vector2.zero;
                 deltaValue = Vector2.zero;
                 value = Vector2.zero;
 

@@ -42,9 +42,9 @@ public class MMoreGames : Module
     {
         base.DoUpdateParameters();
 
-        var list = new System.Collections.Generic.Dictionary<string, object>();
-        list.Add("url", PreBuildConfig.GetParameter(PreBuildConfig.KEYS.LINK_ACCOUNT_PAGE, this, string.Empty));
-        this.dicUpdates.Add("string", list);
+        var dicString = new System.Collections.Generic.Dictionary<string, object>();
+        dicString.Add("url", PreBuildConfig.GetParameter(PreBuildConfig.KEYS.LINK_ACCOUNT_PAGE, this, string.Empty));
+        this.dicUpdates.Add("string", dicString);
 
         DebugMessage("Parameter \"{0}\" set to \"{1}\"", "URL", this.url);
     }

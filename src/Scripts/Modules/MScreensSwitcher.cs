@@ -75,7 +75,7 @@ public class MScreensSwitcher : Module, IScreensManager
 
     protected override bool Initialization()
     {
-        bool flag = base.Initialization();
+        bool returnValue = base.Initialization();
 
         var allObj = GameObject.FindGameObjectsWithTag(Name);
         foreach (GameObject gm in allObj)
@@ -97,7 +97,7 @@ public class MScreensSwitcher : Module, IScreensManager
             Debug.LogWarning(string.Format("Module {0}: There is no screens for switching!", Name));
         }
 
-        return flag;
+        return returnValue;
     }
 
     /// <summary>

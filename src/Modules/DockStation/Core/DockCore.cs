@@ -10,7 +10,7 @@ namespace DockStation
     /// </summary>
     public class Dock : MonoBehaviour
     {
-        private static Dock init;
+        private static Dock instance;
         private List<Module> lstModules;
         private Dictionary<Type, List<Module>> dicModulesInterfaces;
 
@@ -20,10 +20,10 @@ namespace DockStation
         /// <param name="module"></param>
         public static void RegistrateModule(Module module)
         {
-            if (init.lstModules.Contains(module))
+            if (instance.lstModules.Contains(module))
                 Debug.LogError("Module " + module.Name + " is alredy registered!");
             else
-                init.lstModules.Add(module);
+                instance.lstModules.Add(module);
         }
 
         /// <summary>
@@ -35,7 +35,7 @@ namespace DockStation
         /// <returns></returns>
         public static bool CheckModuleOnBoard(Type moduleType)
         {
-            foreach (Module item in init.lstModules)
+            foreach (Module item in instance.lstModules)
             {
                 if (item.GetType() == moduleType)
                     return true;
@@ -53,19 +53,19 @@ namespace DockStation
         /// <returns></returns>
         public static bool CheckModuleWithInterfaceOnBoard(Type interfaceType)
         {
-            return init.dicModulesInterfaces.ContainsKey(interfaceType);
+            return instance.dicModulesInterfaces.ContainsKey(interfaceType);
         }
 
         private void Awake()
         {
-            if (init != null && init != this)
+            if (instance != null && instance != this)
             {
                 Destroy(gameObject);
                 return;
             }
             else
             {
-                init = this;
+                instance = this;
                 // ------------------------------------ Модифицировать здесь, когда надо сохранить док-станцию между сценами  
                 DontDestroyOnLoad(gameObject);
             }
@@ -141,7 +141,7 @@ namespace DockStation
         {
             T module = default(T);
 
-            foreach (Module item in init.lstModules)
+            foreach (Module item in instance.lstModules)
             {
                 if (item.GetType() == typeof(T))
                 {
@@ -157,7 +157,7 @@ namespace DockStation
         {
             object module = null;
 
-            foreach (Module item in init.lstModules)
+            foreach (Module item in instance.lstModules)
             {
                 if (item.GetType() == moduleType)
                 {
@@ -175,10 +175,10 @@ namespace DockStation
 
             foreach (Type interfaceType in interfacesTypes)
             {
-                if (!init.dicModulesInterfaces.ContainsKey(interfaceType))
-                    init.dicModulesInterfaces.Add(interfaceType, new List<Module>());
+                if (!instance.dicModulesInterfaces.ContainsKey(interfaceType))
+                    instance.dicModulesInterfaces.Add(interfaceType, new List<Module>());
 
-                init.dicModulesInterfaces[interfaceType].Add(module);
+                instance.dicModulesInterfaces[interfaceType].Add(module);
             }
         }
 
@@ -228,8 +228,8 @@ namespace DockStation
         {
             List<Module> supporters = new List<Module>();
 
-            if (init.dicModulesInterfaces.ContainsKey(typeof(T)))
-                supporters = init.dicModulesInterfaces[typeof(T)];
+            if (instance.dicModulesInterfaces.ContainsKey(typeof(T)))
+                supporters = instance.dicModulesInterfaces[typeof(T)];
 
             return supporters;
         }

@@ -147,10 +147,10 @@ public class MDeviceCameraView : DockStation.Module,IDeviceCameraView
 
     void FitCanvasScaler()
     {
-        StartCoroutine(CanvasScalerFiter());
+        StartCoroutine(CanvasScalerFitter());
     }
 
-    IEnumerator CanvasScalerFiter()
+    IEnumerator CanvasScalerFitter()
     {
         bool done = false;
         while (!done)

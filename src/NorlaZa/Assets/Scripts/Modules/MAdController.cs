@@ -70,7 +70,7 @@ public class MAdController : DockStation.Module, IADManager
     //--------------------------------------------------------------------
     //
     //--------------------------------------------------------------------
-    #region INVERFACES
+    #region INTERFACES
 
     string[] IADManager.GetADProviders()
     {
