@@ -72,8 +72,6 @@ namespace UnityEngine
 
         public Transform transform { get; private set; }
 
-        public GameObject gameObject { get { return this; } }
-
         public SceneManagement.Scene scene { get { return new SceneManagement.Scene(inScene ? "Main" : string.Empty); } }
 
         public bool activeSelf { get { return active; } }

@@ -20,16 +20,16 @@ public class Gate : MonoBehaviour {
         GameObject g = other.transform.parent.gameObject;
         in_obj[my_index] = g;
 
-        if (g.gameObject.tag == tag_ball ||
-            g.gameObject.tag == tag_bad_ball)
+        if (g.tag == tag_ball ||
+            g.tag == tag_bad_ball)
         {
             if (my_index == 1 && in_obj[0] == g)
             {
                 onGate();// отработать при столкновения шара с воратами
 
-                g.gameObject.tag = "Untagged";
-                g.gameObject.GetComponent<AudioSource>().pitch = Random.Range(.85f, 1.2f);
-                g.gameObject.GetComponent<AudioSource>().PlayOneShot(aC[Random.Range(0, aC.Length)]);
+                g.tag = "Untagged";
+                g.GetComponent<AudioSource>().pitch = Random.Range(.85f, 1.2f);
+                g.GetComponent<AudioSource>().PlayOneShot(aC[Random.Range(0, aC.Length)]);
             }
         }
     }

@@ -72,7 +72,6 @@ public class MShellScreensWithMenu : MShell
 
     protected override bool Initialization()
     {
-        bool initialized = true;
         bool baseInited = base.Initialization();
 
         menuManager = GetModuleWithInterface<IMenuManager>();
@@ -83,7 +82,6 @@ public class MShellScreensWithMenu : MShell
         TryRegisterButtonEventInMenuManager(menuManager, EVENTNAME_BTN_START, btnStart, BtnStart_Click);
         TryRegisterButtonEventInMenuManager(menuManager, EVENTNAME_BTN_EXIT, btnExit, BtnExit_Click);
 
-        baseInited &= initialized;
         return baseInited;
     }
 

@@ -35,7 +35,7 @@ public class SwipingObject : MonoBehaviour
 
     private void OnDisable()
     {
-        UnityEngine.Object.Destroy(base.gameObject);
+        Destroy(gameObject);
     }
 
     private void Update()
@@ -55,7 +55,7 @@ public class SwipingObject : MonoBehaviour
         }
         if (time > timeCome + timeShow + timeOut)
         {
-            UnityEngine.Object.Destroy(base.gameObject);
+            Destroy(gameObject);
         }
     }
 }

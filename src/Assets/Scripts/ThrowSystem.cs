@@ -37,13 +37,13 @@ public class ThrowSystem : MonoBehaviour
 		{
 			anim.SetTrigger(fireTriggerName);
 			Vector3 targetPoint = Camera.main.ScreenToWorldPoint(Input.mousePosition + Vector3.forward * 100f);
-			Debug.DrawLine(base.transform.position, targetPoint, Color.red, 3f);
-			GameObject projectile = UnityEngine.Object.Instantiate(projectilePrefab, base.transform.position, UnityEngine.Random.rotationUniform);
-			projectile.GetComponent<Rigidbody>().AddForce(Vector3.Normalize(targetPoint - base.transform.position) * throwForce, ForceMode.Impulse);
+			Debug.DrawLine(transform.position, targetPoint, Color.red, 3f);
+			GameObject projectile = Instantiate(projectilePrefab, transform.position, UnityEngine.Random.rotationUniform);
+			projectile.GetComponent<Rigidbody>().AddForce(Vector3.Normalize(targetPoint - transform.position) * throwForce, ForceMode.Impulse);
 			projectile.GetComponent<Rigidbody>().maxAngularVelocity = float.PositiveInfinity;
 			projectile.GetComponent<Rigidbody>().AddRelativeTorque(Vector3.right * torqueForce, ForceMode.Impulse);
 			projectile.GetComponent<AudioSource>().pitch = UnityEngine.Random.Range(0.85f, 1.3f);
-			UnityEngine.Object.Destroy(projectile, 5f);
+			Destroy(projectile, 5f);
 			onShot();
 		}
 	}

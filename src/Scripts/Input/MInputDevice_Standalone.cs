@@ -71,7 +71,7 @@ public class MInputDevice_Standalone : MInputDeviceBase
     {
         foreach (KeyAxisPair axis in keyBindings)
         {
-            float dev = MInputDeviceBase.inputManager.GetAxis(axis.axisName);
+            float dev = inputManager.GetAxis(axis.axisName);
 
             if (Input.GetKey(axis.keyCode))
             {

@@ -20,12 +20,7 @@ public class MGame : Module, ICore
     
     protected override bool Initialization()
     {
-        bool returnValue, bRetValue = true;
-
-        returnValue = base.Initialization();
-        returnValue &= bRetValue;
-
-        return returnValue;
+        return base.Initialization();
     }
 
     public override void LaunchModule()

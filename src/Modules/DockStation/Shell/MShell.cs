@@ -32,11 +32,7 @@ public class MShell: Module, IMenuManager
 
     protected override bool Initialization()
     {
-        bool initialized = true;
-        bool baseInited = base.Initialization();
-
-        baseInited &= initialized;
-        return baseInited;
+        return base.Initialization();
     }
 
     public MonoBehaviour CoreComponent

@@ -106,14 +106,11 @@ public class MDeviceCameraView : DockStation.Module,IDeviceCameraView
     //--------------------------------------------------------------------
     protected override bool Initialization()
     {
-        bool result = true;
         bool ret = base.Initialization();
 
         canvasScaler = GetComponent<CanvasScaler>();
         imgCam = GetComponentInChildren<RawImage>();
         imgCamRect = imgCam.gameObject.GetComponent<RectTransform>();
-
-        ret &= result;
 
         return ret;
     }

@@ -6,15 +6,11 @@ namespace DockStation
     {
         public static string ToTimeFormat(this float time)
         {
-            string result = null;
-
             int min = (int)(time / 60f);
             int sec = (int)(time % 60f);
 
             // Чтоб не выводить: 0 : 5; а красиво: 00 : 05
-            result = (min < 10 ? "0" : string.Empty) + min + " : " + (sec < 10 ? "0" : string.Empty) + sec;
-
-            return result;
+            return (min < 10 ? "0" : string.Empty) + min + " : " + (sec < 10 ? "0" : string.Empty) + sec;
         }
     }
 }

@@ -129,7 +129,7 @@ public class MGame_Stage : MGame
         if (doReInstatinateModel)
         {
             if (model) Destroy(model);
-            model = Instantiate(modelPrefab, spawnPoint.position, modelPrefab.transform.rotation) as GameObject;
+            model = Instantiate(modelPrefab, spawnPoint.position, modelPrefab.transform.rotation);
         }
 
         if (model) model.transform.position = spawnPoint.position;
