@@ -5,7 +5,7 @@ public class MGame : Module, ICore
 {
     public GameObject screenGame;
 
-	public virtual string[] listOfCoreDerectives
+	public virtual string[] listOfCoreDirectives
     {
         get
         {
@@ -30,7 +30,7 @@ public class MGame : Module, ICore
     
     string[] ICore.GetListOfUsedDirectives()
     {
-        return listOfCoreDerectives;
+        return listOfCoreDirectives;
     }
 
     void ICore.SendDirective(string directive)

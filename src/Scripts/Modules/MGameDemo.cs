@@ -12,7 +12,7 @@ public class MGameDemo : MGame
 	private const string DIR_GAMELAUNCH		= "GameLaunch";
 	private const string DIR_GAMEABORT		= "GameAbort";
 
-    public override string[] listOfCoreDerectives
+    public override string[] listOfCoreDirectives
     {
         get
         {

@@ -45,7 +45,7 @@ public class MGame_Stage : MGame
     const string SWIPER_AXIS_X = "horizontal";
     const string SWIPER_AXIS_Y = "vertical";
 
-    public override string[] listOfCoreDerectives
+    public override string[] listOfCoreDirectives
     {
         get
         {
