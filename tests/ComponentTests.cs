@@ -138,13 +138,16 @@ public class ComponentTests
     public void The_accelerometer_reaches_its_three_axes_every_frame()
     {
         IInputManager input = InputScene();
-        Host.Create("Phone").AddComponent<MInputDevice_Acceleration>();
+        var phone = Host.Create("Phone").AddComponent<MInputDevice_Acceleration>();
         Input.acceleration = new Vector3(1f, 0.5f, -1f);
         Host.Frame();
         Assert.Equal(new[] { 1f, 0.5f, -1f }, new[] { "horizontal", "vertical", "deep" }.Select(input.GetAxisValue));
         Input.acceleration = new Vector3(0.2f, 0, 0);
         Host.Frame();
         Assert.Equal(0.2f, input.GetAxisValue("horizontal"));
+        phone.correction = new Vector3(-2f, 1f, 1f);
+        Host.Frame();
+        Assert.Equal(-0.4f, input.GetAxisValue("horizontal"));
     }
 
     [Fact]

@@ -27,6 +27,10 @@ public class GameTests
         ((IScreensManager)switcher).SetScreen(scene.screens[1], true);
         Assert.Same(scene.screens[1], ((IScreensManager)switcher).GetCurrentScreen());
         Assert.Equal(1, changed);
+        switcher.SetScreen(3);
+        Assert.Equal(3, changed);
+        Assert.Null(((IScreensManager)switcher).GetCurrentScreen());
+        Assert.DoesNotContain(scene.screens, s => s.activeSelf);
 
         scene.screens.ToList().ForEach(s => s.SetActive(true));
         switcher.goScreen = null;

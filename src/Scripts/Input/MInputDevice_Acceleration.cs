@@ -23,8 +23,8 @@ public class MInputDevice_Acceleration : MInputDeviceBase
 
     void Update()
     {
-        SetAxisValue(axisX, Input.acceleration.x);
-        SetAxisValue(axisY, Input.acceleration.y);
-        SetAxisValue(axisZ, Input.acceleration.z);
+        SetAxisValue(axisX, Input.acceleration.x * correction.x);
+        SetAxisValue(axisY, Input.acceleration.y * correction.y);
+        SetAxisValue(axisZ, Input.acceleration.z * correction.z);
     }
 }

@@ -19,7 +19,7 @@ public class MScreensSwitcher : Module, IScreensManager
     /// </summary>
     public GameObject currentScreen
     {
-        get { return goScreen[currentScreenIndex]; }
+        get { return goScreen.Length > currentScreenIndex ? goScreen[currentScreenIndex] : null; }
     }
 
     public delegate void MScreensSwitcherScreenChangeEventHandler(ScreenSet screen);
@@ -133,7 +133,7 @@ public class MScreensSwitcher : Module, IScreensManager
 
         if (onScreen_Change != null)
         {
-            onScreen_Change(new ScreenSet(goScreen[number], number));
+            onScreen_Change(new ScreenSet(goScreen.Length > number ? goScreen[number] : null, number));
         }
     }
 

@@ -121,6 +121,9 @@ public class MDeviceCameraView : DockStation.Module,IDeviceCameraView
         if (isIOS) Debug.Log("ios - flipping camera preview");
 
         int camDevice = 0;
+#if UNITY_EDITOR
+        camDevice = camDeviceInEditor;
+#endif
 
         //check camNum
         if (camDevice > WebCamTexture.devices.Length - 1)
