@@ -133,7 +133,7 @@ public class MScreensSwitcher : Module, IScreensManager
 
         if (onScreen_Change != null)
         {
-            onScreen_Change(new ScreenSet(goScreen.Length > number ? goScreen[number] : null, number));
+            onScreen_Change(new ScreenSet(currentScreen, number));
         }
     }
 
